@@ -15,7 +15,7 @@ public class Ghost : MonoBehaviour {
 
 
     private void Start() {
-        timeOfBirth = Time.time;
+        timeOfBirth = Utils.instance.gameTime;
     }
 
     // clone will follow future frames from its creation, moving along the timeline rather than in frame-time like the player
