@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -58,9 +59,8 @@ public class Utils : MonoBehaviour
         {
             GameObject gameTimeTextGameObj = canvas.transform.Find("GameTimeText").gameObject;
             Text gameTimeText = gameTimeTextGameObj.GetComponent<Text>();
-            string s = gameTime.ToString();
-            // Keeps one digit after the decimal point: "3.14159" becomes "3.1s". A string without
-            // a '.' gives IndexOf -1 and keeps its first character only.
+            string s = gameTime.ToString("0.0######", CultureInfo.InvariantCulture);
+            // Keeps one digit after the decimal point: 3.14159 reads "3.1s" and 12 reads "12.0s".
             gameTimeText.text = s.Substring(0, s.IndexOf('.') + 2) + "s";
             gameTimeText.color = Color.white;
         }
@@ -82,7 +82,7 @@ public class Utils : MonoBehaviour
                     }
                     GameObject gameTimeTextGameObj = canvas.transform.Find("GameTimeText").gameObject;
                     Text gameTimeText = gameTimeTextGameObj.GetComponent<Text>();
-                    string s = gameTime.ToString();
+                    string s = gameTime.ToString("0.0######", CultureInfo.InvariantCulture);
                     gameTimeText.text = s.Substring(0, s.IndexOf('.') + 2) + "s" + isRewindingStr;
                     gameTimeText.color = textColor;
                 }
@@ -124,8 +124,7 @@ public class Utils : MonoBehaviour
         int newLevel;
         if(int.TryParse(level, out newLevel))
         {
-            // Negative numbers pass this check and are handed to LoadScene unchanged.
-            if (newLevel < numScenes)
+            if (newLevel >= 0 && newLevel < numScenes)
             {
                 SceneManager.LoadScene(level);
             }
