@@ -57,7 +57,6 @@ namespace UnityEngine {
             touch();
             foreach (var g in Object.pendingDestroy) {
                 g.destroyed = true;
-                g.components.ForEach(c => c.destroyed = true);
                 GameObject.scene.Remove(g);
             }
             Object.pendingDestroy.Clear();

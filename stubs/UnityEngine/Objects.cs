@@ -9,7 +9,8 @@ namespace UnityEngine {
         internal bool destroyed;
         internal static readonly List<GameObject> pendingDestroy = new List<GameObject>();
 
-        public static implicit operator bool(Object o) => o is not null && !o.destroyed;
+        // A component goes with its object.
+        public static implicit operator bool(Object o) => o is not null && !(o is Component c ? c.gameObject : o).destroyed;
 
         // Makes a live copy of the original's components; each copy has its own copy of every list field.
         public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation) {
