@@ -86,6 +86,7 @@ namespace UnityEngine {
         }
 
         // Two box colliders touch while their bounds overlap; the pair is a trigger contact if either one is a trigger.
+        // A pair that changes kind ends its old contact before the new one begins.
         private static void touch() {
             var now = new HashSet<(Collider, Collider, bool)>();
             var colliders = GameObject.scene.SelectMany(g => g.components).OfType<Collider>().ToList();
@@ -94,16 +95,17 @@ namespace UnityEngine {
                     Collider a = colliders[i], b = colliders[j];
                     Bounds p = a.bounds, q = b.bounds;
                     if (p.min.x < q.max.x && q.min.x < p.max.x && p.min.y < q.max.y && q.min.y < p.max.y && p.min.z < q.max.z && q.min.z < p.max.z) {
-                        var key = (a, b, a.isTrigger || b.isTrigger);
-                        now.Add(key);
-                        contact(key, contacts.Contains(key) || contacts.Contains((b, a, key.Item3)) ? "Stay" : "Enter");
+                        now.Add((a, b, a.isTrigger || b.isTrigger));
                     }
                 }
             }
             foreach (var key in contacts) {
-                if (key.Item1 && key.Item2 && !now.Contains(key) && !now.Contains((key.Item2, key.Item1, key.Item3))) {
+                if (key.Item1 && key.Item2 && !now.Contains(key)) {
                     contact(key, "Exit");
                 }
+            }
+            foreach (var key in now) {
+                contact(key, contacts.Contains(key) ? "Stay" : "Enter");
             }
             contacts = now;
         }
