@@ -6,6 +6,8 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 public static class Levels {
+    private static readonly string[] texts = { "LevelText", "GameTimeText", "CloneText", "InstructionText" };
+
     public static void Main(string[] args) {
         Start(args.Length > 0 ? args[0] : "1");
         print();
@@ -51,11 +53,10 @@ public static class Levels {
             return;
         }
         var canvas = new GameObject("Canvas");
-        Text instructionText = null;
-        foreach (var name in new[] { "LevelText", "GameTimeText", "CloneText", "InstructionText" }) {
+        foreach (var name in texts) {
             var text = new GameObject(name);
             text.transform.parent = canvas.transform;
-            instructionText = text.AddComponent<Text>();
+            text.AddComponent<Text>();
         }
         var switchPosition = new Vector3(3f, 0f, 0f);
 
@@ -69,7 +70,7 @@ public static class Levels {
         control.clonesAvailable = 2;
         control.yellowTilePosition = new Vector2(1f, 0f);
         control.switchPosition = switchPosition;
-        control.instructionText = instructionText;
+        control.instructionText = canvas.transform.Find("InstructionText").GetComponent<Text>();
         control.ghostPrefab = ghost;
         control.endingClonePrefab = new GameObject("EndingClone", true);
         player.AddComponent<Rigidbody>();
@@ -125,11 +126,9 @@ public static class Levels {
     private static void print() {
         Console.WriteLine("scene " + SceneManager.GetActiveScene().name);
         var canvas = GameObject.Find("Canvas");
-        foreach (var name in new[] { "LevelText", "GameTimeText", "CloneText", "InstructionText" }) {
-            var text = canvas ? canvas.transform.Find(name).GetComponent<Text>() : null;
-            if (text) {
-                Console.WriteLine($"  {name}: \"{text.text}\" {text.color}");
-            }
+        foreach (var name in canvas ? texts : new string[0]) {
+            var text = canvas.transform.Find(name).GetComponent<Text>();
+            Console.WriteLine($"  {name}: \"{text.text}\" {text.color}");
         }
         foreach (var g in SceneManager.GetActiveScene().GetRootGameObjects()) {
             if (g == canvas) {
@@ -144,7 +143,7 @@ public static class Levels {
             if (switchScript) {
                 line += $" {switchScript.state} {g.GetComponent<SpriteRenderer>().material.name}";
             }
-            Console.WriteLine(g.GetComponent<Utils>() ? $"  Utils {Utils.instance.gameState}" : line);
+            Console.WriteLine(line);
         }
     }
 }
