@@ -45,7 +45,7 @@ namespace UnityEngine {
 
         public static void Step() {
             startNew();
-            foreach (var b in behaviours()) {
+            foreach (var b in all<MonoBehaviour>()) {
                 send(b, "Update");
             }
             foreach (var g in GameObject.scene) {
@@ -73,11 +73,11 @@ namespace UnityEngine {
             Input.down.Clear();
         }
 
-        private static List<MonoBehaviour> behaviours() => GameObject.scene.SelectMany(g => g.components).OfType<MonoBehaviour>().ToList();
+        private static List<T> all<T>() => GameObject.scene.SelectMany(g => g.components).OfType<T>().ToList();
 
         // Behaviours new to the scene get every Awake, then every Start.
         private static void startNew() {
-            var fresh = behaviours().Where(b => !b.started).ToList();
+            var fresh = all<MonoBehaviour>().Where(b => !b.started).ToList();
             fresh.ForEach(b => send(b, "Awake"));
             foreach (var b in fresh) {
                 b.started = true;
@@ -89,7 +89,7 @@ namespace UnityEngine {
         // A pair that changes kind ends its old contact before the new one begins.
         private static void touch() {
             var now = new HashSet<(Collider, Collider, bool)>();
-            var colliders = GameObject.scene.SelectMany(g => g.components).OfType<Collider>().ToList();
+            var colliders = all<Collider>();
             for (int i = 0; i < colliders.Count; i++) {
                 for (int j = i + 1; j < colliders.Count; j++) {
                     Collider a = colliders[i], b = colliders[j];

@@ -63,7 +63,7 @@ namespace UnityEngine {
             return null;
         }
 
-        public static GameObject Find(string name) => scene.Find(g => g.name == name && !g.destroyed);
+        public static GameObject Find(string name) => scene.Find(g => g.name == name);
     }
 
     public class Component : Object {
