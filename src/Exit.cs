@@ -10,6 +10,7 @@ public class Exit : MonoBehaviour {
     private void OnTriggerStay(Collider other) {
         if (other.tag == "Player") {
             // trigger victory when player is within exit bounds
+            PlayerControl.instance.inGoal = false;
             var exitBounds = GetComponent<BoxCollider>().bounds;
             var playerBounds = other.GetComponent<BoxCollider>().bounds;
             if (playerBounds.min.x >= exitBounds.min.x && playerBounds.max.x <= exitBounds.max.x) {

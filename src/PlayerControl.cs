@@ -233,11 +233,9 @@ public class PlayerControl : MonoBehaviour {
                     }
                     // continue normal update
                     else {
-                        // fix moving fast while fps dips
-                        var frameScale = Time.deltaTime / (1f / Application.targetFrameRate);
                         var velocity = GetComponent<Rigidbody>().velocity;
-                        velocity.x = dist.normalized.x * speed * frameScale;
-                        velocity.y = dist.normalized.y * speed * frameScale;
+                        velocity.x = dist.normalized.x * speed;
+                        velocity.y = dist.normalized.y * speed;
                         GetComponent<Rigidbody>().velocity = velocity;
                     }
                 }

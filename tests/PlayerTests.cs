@@ -28,6 +28,20 @@ public class PlayerTests : GameTest {
         move(KeyCode.UpArrow);
         Assert.Equal(PlayerState.STATIONARY, player.playerState);
         Assert.Equal(0f, player.transform.position.y);
+
+        // A frame rate below the target keeps the speed per second.
+        Levels.Start("1");
+        Time.deltaTime = 1f / 30f;
+        try {
+            frames(1, KeyCode.RightArrow);
+            frames(2);
+            Assert.Equal(0.4f, player.transform.position.x, 0.001f);
+            frames(8);
+            Assert.Equal(new Vector3(1f, 0f, 0f), player.transform.position);
+        }
+        finally {
+            Time.deltaTime = 1f / 60f;
+        }
     }
 
     [Fact]
