@@ -17,18 +17,18 @@ public class Box : MonoBehaviour {
         // Only keep movement along the z axis while falling
         if (GetComponent<Rigidbody>().velocity.z != 0f) {
             // Drops any x/y drift while falling, so a box only ever falls straight along z.
-            var a = GetComponent<Rigidbody>().velocity.z;
-            GetComponent<Rigidbody>().velocity = new Vector3(0f, 0f, a);
+            var z = GetComponent<Rigidbody>().velocity.z;
+            GetComponent<Rigidbody>().velocity = new Vector3(0f, 0f, z);
         }
 
         // Keep at half-unit distance away from other blocks
         if (!pusher && GetComponent<Rigidbody>().velocity == Vector3.zero && Utils.instance.gameState == GameState.NORMAL) {
             // Rounds to the nearest 0.5, so 1.26 becomes 1.5 and 1.24 becomes 1.0; skipped while
             // pushed or moving so the snap never fights the push.
-            var a = Mathf.Round(transform.position.x * 2f) / 2f;
-            var b = Mathf.Round(transform.position.y * 2f) / 2f;
-            var c = transform.position.z;
-            transform.position = new Vector3(a, b, c);
+            var x = Mathf.Round(transform.position.x * 2f) / 2f;
+            var y = Mathf.Round(transform.position.y * 2f) / 2f;
+            var z = transform.position.z;
+            transform.position = new Vector3(x, y, z);
         }
     }
 
@@ -47,8 +47,8 @@ public class Box : MonoBehaviour {
         if (collision.collider.GetComponent<PlayerControl>() || collision.collider.GetComponent<Ghost>() || collision.collider.tag == "OuterPlayer") {
             // The pusher only counts when its top face is within 0.4 of this box's top face, which
             // rules out something standing on or under the box.
-            var a = Mathf.Abs(collision.collider.GetComponent<BoxCollider>().bounds.max.z - GetComponent<BoxCollider>().bounds.max.z);
-            if (a <= 0.4) {
+            var topDistance = Mathf.Abs(collision.collider.GetComponent<BoxCollider>().bounds.max.z - GetComponent<BoxCollider>().bounds.max.z);
+            if (topDistance <= 0.4) {
                 pusher = collision.collider.gameObject; 
             }
         }
@@ -58,12 +58,9 @@ public class Box : MonoBehaviour {
         if (objectBelow && collision.collider.gameObject == objectBelow) {
             // The box keeps its offset from the box below: it moves by however far that box has
             // moved since first contact.
-            var a = (Vector2)objectBelow.transform.position - objectBelowPos;
-            var b = originalPos + a;
-            var c = b.x;
-            var d = b.y;
-            var e = transform.position.z;
-            transform.position = new Vector3(c, d, e);
+            var diff = (Vector2)objectBelow.transform.position - objectBelowPos;
+            var newPos = originalPos + diff;
+            transform.position = new Vector3(newPos.x, newPos.y, transform.position.z);
         }
     }
 

@@ -311,10 +311,7 @@ public class PlayerControl : MonoBehaviour {
             // Keeps the player at the same offset from the box below while it moves.
             var diff = (Vector2)bottomBox.transform.position - lowerBoxPos;
             var newPos = originalPos + diff;
-            var x = newPos.x;
-            var y = newPos.y;
-            var z = transform.position.z; 
-            transform.position = new Vector3(x, y, z);
+            transform.position = new Vector3(newPos.x, newPos.y, transform.position.z);
         }
     }
 
