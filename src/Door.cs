@@ -62,7 +62,7 @@ public class Door : MonoBehaviour {
         // move door behind player
         if (transform.position != offCamera) {
             var newPos = transform.position;
-            newPos.z = -11f;
+            newPos.z = offCamera.z;
             transform.position = newPos;
         }
     }
