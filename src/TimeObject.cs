@@ -46,8 +46,8 @@ public class TimeObject : MonoBehaviour
                 break;
             case GameState.NORMAL:
                 pastFrames.Add(new Frame(Utils.instance.gameTime, transform.position));
-                // The cap counts frames, not seconds: at the target 200 fps, a maxRewindTime of 5
-                // keeps 1000 frames. Real frame rates below target mean more seconds are kept.
+                // The cap counts frames, not seconds: the player's 60 s at the target 60 fps keeps
+                // 3600 frames. Real frame rates below target mean more seconds are kept.
                 if (pastFrames.Count > PlayerControl.instance.maxRewindTime * Application.targetFrameRate)
                 {
                     pastFrames.RemoveAt(0);
